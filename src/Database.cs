@@ -5,8 +5,298 @@ namespace ADMS14
 {
     public partial class Database
     {
+        //
+        // チャンネル数
+        //
+
+        internal const int NORMALMEMCHNUM = 900;
+        internal const int SKIPMEMCHNUM = 99;
+        /// <summary>
+        /// PMSメモリーの数。バンクごとのメモリー登録数も同じ
+        /// </summary>
+        internal const int PMSMEMCHNUM = 100;
+        internal const int PMGMEMCHNUM = 5;
+        internal const int HOMEMEMCHNUM = 11;
+        internal const int VFOMEMCHNUM = 11;
+        internal const int WXMEMCHNUM = 10;
+        internal const int JRMEMCHNUM = 20;
+        internal const int VHFMEMCHNUM = 60;
+        internal const int AMFMMEMCHNUM = 10;
+        internal const int SLPRMEMCHNUM = 10;
+        internal const int TANPAMEMCHNUM = 10;
+        internal const int MICCMEMCHNUM = 20;
+        internal const int RESCUEMEMCHNUM = 10;
+        internal const int FIREFMEMCHNUM = 86;
+        internal const int BANKNUM = 24;
+        internal const int MAGNUM = 8;
+        internal const int DTMFMEMCHNUM = 10;
+
+        /// <summary>
+        /// バンク登録のメモリー種別のシフト量（ファイヤー(F)メモリーの種別と同じ値）
+        /// </summary>
+        private const int FIREFMEM = 11;
+
+        //
+        // イメージのアドレス
+        //
+
+        internal const int MEM_CH_DIR_ADDR = 0;
+        /// <summary>
+        /// チャンネルディレクトリの長さ。バンクごとの2バイトのマーカー48バイトがすぐ後に続く
+        /// </summary>
+        internal const int MEM_CH_DIR_SIZE = NORMALMEMCHNUM + SKIPMEMCHNUM + 1 + PMSMEMCHNUM + PMGMEMCHNUM + 3
+            + WXMEMCHNUM + 20 + 60 + SLPRMEMCHNUM + 20 + RESCUEMEMCHNUM + 86;
+        // 1536～2303はMemoryBankNumが書く固定バイトの領域
+        internal const int MEM_SIZE = 32;
+        internal const int NORMALMEM_ADDR = 2304;
+        internal const int SKIPMEM_ADDR = NORMALMEM_ADDR + NORMALMEMCHNUM * MEM_SIZE;
+        internal const int PMSMEM_ADDR = SKIPMEM_ADDR + SKIPMEMCHNUM * MEM_SIZE;
+        internal const int PMGMEM_ADDR = PMSMEM_ADDR + PMSMEMCHNUM * MEM_SIZE;
+        internal const int HOMEMEM_ADDR = PMGMEM_ADDR + PMGMEMCHNUM * MEM_SIZE;
+        internal const int VFOAMEM_ADDR = HOMEMEM_ADDR + HOMEMEMCHNUM * MEM_SIZE;
+        internal const int VFOBMEM_ADDR = VFOAMEM_ADDR + VFOMEMCHNUM * MEM_SIZE;
+        internal const int WXMEM_ADDR = VFOBMEM_ADDR + VFOMEMCHNUM * MEM_SIZE;
+        internal const int JRMEM_ADDR = WXMEM_ADDR + WXMEMCHNUM * MEM_SIZE;
+        internal const int VHFMEM_ADDR = JRMEM_ADDR + JRMEMCHNUM * MEM_SIZE;
+        internal const int AMFMMEM_ADDR = VHFMEM_ADDR + VHFMEMCHNUM * MEM_SIZE;
+        internal const int SLPRMEM_ADDR = AMFMMEM_ADDR + AMFMMEMCHNUM * MEM_SIZE;
+        internal const int TANPAMEM_ADDR = SLPRMEM_ADDR + SLPRMEMCHNUM * MEM_SIZE;
+        internal const int MICCMEM_ADDR = TANPAMEM_ADDR + TANPAMEMCHNUM * MEM_SIZE;
+        internal const int RESCUEMEM_ADDR = MICCMEM_ADDR + MICCMEMCHNUM * MEM_SIZE;
+        internal const int FIREFMEM_ADDR = RESCUEMEM_ADDR + RESCUEMEMCHNUM * MEM_SIZE;
+        internal const int BANK_ADDR = FIREFMEM_ADDR + FIREFMEMCHNUM * MEM_SIZE;
+        internal const int BANKNAME_ADDR = BANK_ADDR + BANKNUM * PMSMEMCHNUM * 2;
+        internal const int WXNAME_ADDR = BANKNAME_ADDR + BANKNUM * 18;
+        internal const int DTMF_ADDR = WXNAME_ADDR + WXMEMCHNUM * 18;
+        internal const int BANDA_ADDR = DTMF_ADDR + DTMFMEMCHNUM * 16;
+        internal const int BANDB_ADDR = BANDA_ADDR + 128;
+        internal const int RBAND_ADDR = BANDB_ADDR + 128;
+        internal const int IMAGE_SIZE = RBAND_ADDR + 128;
+
+        // ステップ（kHz）
+        private static readonly decimal[] StepTable = { 5m, 6.25m, 9m, 10m, 12.5m, 15m, 20m, 25m, 50m, 100m };
+
+        // バンドの下限周波数（MHz）。バンド番号は表の位置
+        private static readonly decimal[] MagTable = { 0m, 1.8m, 30m, 76m, 108m, 137m, 174m, 222m, 420m, 470m, 800m };
+
+        private byte[] dat = new byte[IMAGE_SIZE];
+
+        public byte[] Buffer { get { return dat; } }
+
+        public BindingList<BandMemory> NormalMemory { get; set; } = NewList<BandMemory>(NORMALMEMCHNUM);
+        public BindingList<BandMemory> SkipMemory { get; set; } = NewList<BandMemory>(SKIPMEMCHNUM);
+        public BindingList<BandMemory> PmsMemory { get; set; } = NewList<BandMemory>(PMSMEMCHNUM);
+        public BindingList<BandMemory> PmgMemory { get; set; } = NewList<BandMemory>(PMGMEMCHNUM);
+        public BindingList<BandMemory> HomeMemory { get; set; } = NewList<BandMemory>(HOMEMEMCHNUM);
+        public BindingList<BandMemory> VfoAMemory { get; set; } = NewList<BandMemory>(VFOMEMCHNUM);
+        public BindingList<BandMemory> VfoBMemory { get; set; } = NewList<BandMemory>(VFOMEMCHNUM);
+        public BindingList<BandMemory> WxMemory { get; set; } = NewList<BandMemory>(WXMEMCHNUM);
+        public BindingList<BandMemory> JrMemory { get; set; } = NewList<BandMemory>(JRMEMCHNUM);
+        public BindingList<BandMemory> VhfMemory { get; set; } = NewList<BandMemory>(VHFMEMCHNUM);
+        public BindingList<BandMemory> AmFmMemory { get; set; } = NewList<BandMemory>(AMFMMEMCHNUM);
+        public BindingList<BandMemory> SlprMemory { get; set; } = NewList<BandMemory>(SLPRMEMCHNUM);
+        public BindingList<BandMemory> TanpaMemory { get; set; } = NewList<BandMemory>(TANPAMEMCHNUM);
+        public BindingList<BandMemory> MicCMemory { get; set; } = NewList<BandMemory>(MICCMEMCHNUM);
+        public BindingList<BandMemory> RescueMemory { get; set; } = NewList<BandMemory>(RESCUEMEMCHNUM);
+        public BindingList<BandMemory> FireFMemory { get; set; } = NewList<BandMemory>(FIREFMEMCHNUM);
+
+        public BindingList<Mag> Mag { get; set; } = NewList<Mag>(MAGNUM);
+        public BindingList<MemoryBank> MemoryBank { get; set; } = NewList<MemoryBank>(BANKNUM);
+        public BindingList<DtmfMemory> DtmfMemory { get; set; } = NewList<DtmfMemory>(DTMFMEMCHNUM);
+
+        public Int32 ScanWidth_AbandVfo { get; set; }
+        public Int32 ScanWidth_AbandMemory { get; set; }
+        public Int32 ScanWidth_BbandVfo { get; set; }
+        public Int32 ScanWidth_BbandMemory { get; set; }
+        public Int32 VolLevel { get; set; }
+        public Int32 PmgOn { get; set; }
+
+        private static BindingList<T> NewList<T>(int count) where T : new()
+        {
+            BindingList<T> list = new BindingList<T>();
+            for (int i = 0; i < count; i++)
+                list.Add(new T());
+            return list;
+        }
+
+        /// <summary>
+        /// イメージを読み込んでリストにする
+        /// </summary>
+        public void Decode()
+        {
+            new MemoryChDir(this, MEM_CH_DIR_ADDR).Decode();
+            foreach (Memory memory in Memories())
+                memory.Decode();
+            new MemoryBankNum(this, BANK_ADDR).Decode();
+            new BankName(this, BANKNAME_ADDR).Decode();
+            new WxAN(this, WXNAME_ADDR).Decode();
+            new Dtmf(this, DTMF_ADDR).Decode();
+            new BandSingle(this, BANDA_ADDR, VfoAMemory).Decode();
+            new BandSingle(this, BANDB_ADDR, VfoBMemory).Decode();
+            new RBandSingle(this, RBAND_ADDR, HomeMemory).Decode();
+        }
+
+        /// <summary>
+        /// リストをイメージに書き込む。バンドのレコードはチェックサムを持つので最後
+        /// </summary>
+        public void Encode()
+        {
+            new MemoryChDir(this, MEM_CH_DIR_ADDR).Encode();
+            foreach (Memory memory in Memories())
+                memory.Encode();
+            new MemoryBankNum(this, BANK_ADDR).Encode();
+            new BankName(this, BANKNAME_ADDR).Encode();
+            new WxAN(this, WXNAME_ADDR).Encode();
+            new Dtmf(this, DTMF_ADDR).Encode();
+            new BandSingle(this, BANDA_ADDR, VfoAMemory).Encode();
+            new BandSingle(this, BANDB_ADDR, VfoBMemory).Encode();
+            new RBandSingle(this, RBAND_ADDR, HomeMemory).Encode();
+        }
+
+        private Memory[] Memories()
+        {
+            return new Memory[] {
+                new Memory(this, NORMALMEM_ADDR, NormalMemory),
+                new Memory(this, SKIPMEM_ADDR, SkipMemory),
+                new Memory(this, PMSMEM_ADDR, PmsMemory),
+                new Memory(this, PMGMEM_ADDR, PmgMemory),
+                new Memory(this, HOMEMEM_ADDR, HomeMemory),
+                new Memory(this, VFOAMEM_ADDR, VfoAMemory),
+                new Memory(this, VFOBMEM_ADDR, VfoBMemory),
+                new Memory(this, WXMEM_ADDR, WxMemory),
+                new Memory(this, JRMEM_ADDR, JrMemory),
+                new Memory(this, VHFMEM_ADDR, VhfMemory),
+                new Memory(this, AMFMMEM_ADDR, AmFmMemory),
+                new Memory(this, SLPRMEM_ADDR, SlprMemory),
+                new Memory(this, TANPAMEM_ADDR, TanpaMemory),
+                new Memory(this, MICCMEM_ADDR, MicCMemory),
+                new Memory(this, RESCUEMEM_ADDR, RescueMemory),
+                new Memory(this, FIREFMEM_ADDR, FireFMemory),
+            };
+        }
+
+        /// <summary>
+        /// maskのビットにvalueを書く（maskの最下位ビットに合わせてシフト、他のビットはそのまま）
+        /// </summary>
+        private void Bitset(int address, int value, int mask)
+        {
+            int shift = 0;
+            while (shift < 8 && ((mask >> shift) & 1) == 0)
+                shift++;
+            dat[address] = (byte)((dat[address] & ~mask) | ((value << shift) & mask));
+        }
+
+        /// <summary>
+        /// 周波数(MHz)を3バイトBCD（kHz単位、1kHz未満は切り捨て）にする
+        /// </summary>
+        private byte[] conv_DecimalTo3byteBcd(decimal frq)
+        {
+            return ToBcd(decimal.Truncate(frq * 1000m), 3);
+        }
+
+        private decimal conv_3byteBcdToDecimal(byte[] bcd)
+        {
+            return FromBcd(bcd) / 1000m;
+        }
+
+        /// <summary>
+        /// 周波数(MHz)を4バイトBCD（10Hz単位）にする
+        /// </summary>
+        private byte[] conv_DecimalTo4byteBcd(decimal frq)
+        {
+            return ToBcd(decimal.Truncate(frq * 100000m), 4);
+        }
+
+        private static byte[] ToBcd(decimal value, int length)
+        {
+            long v = (long)value;
+            byte[] bcd = new byte[length];
+            for (int i = length - 1; i >= 0; i--)
+            {
+                bcd[i] = (byte)(((v / 10 % 10) << 4) | (v % 10));
+                v /= 100;
+            }
+            return bcd;
+        }
+
+        private static decimal FromBcd(byte[] bcd)
+        {
+            long v = 0;
+            foreach (byte b in bcd)
+                v = v * 100 + (b >> 4) * 10 + (b & 0x0F);
+            return v;
+        }
+
+        /// <summary>
+        /// 3バイトBCDで落ちた1kHz未満をステップから戻す（1kHz未満にステップの周波数があるとき）
+        /// </summary>
+        private decimal add_StepFreq(decimal frq, int step)
+        {
+            if (step < 0 || step >= StepTable.Length)
+                return frq;
+            decimal khz = frq * 1000m;
+            decimal onStep = decimal.Ceiling(khz / StepTable[step]) * StepTable[step];
+            return onStep < khz + 1m ? onStep / 1000m : frq;
+        }
+
+        private byte calc_CheckSum(byte[] data, int start, int count)
+        {
+            int sum = 0;
+            for (int i = start; i < start + count; i++)
+                sum += data[i];
+            return (byte)(sum & 0xFF);
+        }
+
+        /// <summary>
+        /// 周波数(MHz)のバンド番号
+        /// </summary>
+        private int GetMagType(decimal frq)
+        {
+            int type = 0;
+            for (int i = 0; i < MagTable.Length; i++)
+            {
+                if (MagTable[i] <= frq)
+                    type = i;
+            }
+            return type;
+        }
+
         private partial class BandSingle : Converter
         {
+            private readonly int ADDR;
+            private Database db;
+            private BindingList<BandMemory> vfomemory;
+
+            public BandSingle()
+            {
+            }
+
+            public BandSingle(Database db, int address, BindingList<BandMemory> vfoList)
+            {
+                this.db = db;
+                ADDR = address;
+                vfomemory = vfoList;
+            }
+
+            /// <summary>
+            /// バンドのオートスキャン範囲を読み込む（+3で書いてある）
+            /// </summary>
+            public void Decode()
+            {
+                int b = ADDR;
+
+                if (db.VfoAMemory.Equals(vfomemory))
+                {
+                    db.ScanWidth_AbandVfo = db.dat[b + 80] - 0x3;
+                    db.ScanWidth_AbandMemory = db.dat[b + 81] - 0x3;
+                }
+                else
+                {
+                    db.ScanWidth_BbandVfo = db.dat[b + 80] - 0x3;
+                    db.ScanWidth_BbandMemory = db.dat[b + 81] - 0x3;
+                }
+            }
+
             public void Encode()
             {
                 int b = ADDR;
