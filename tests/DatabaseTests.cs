@@ -66,6 +66,7 @@ public class DatabaseTests
         Assert.Equal(145.25m, back.PmsMemory[3].TxFrq);
         Assert.Equal("SPLIT", back.PmsMemory[3].MemName);
         Assert.Equal("WX3", back.WxMemory[2].MemName);
+        Assert.Equal(162.55m, back.WxMemory[2].TxFrq);
         Assert.True(back.WxMemory[2].Bank[5] && back.FireFMemory[85].Bank[5]);
         Assert.Equal(154.43m, back.FireFMemory[85].RxFrq);
         Assert.Equal("バンク", back.MemoryBank[4].BankName);
