@@ -145,9 +145,13 @@ namespace ADMS14
                     string[] columns = dataList[row];
                     for (int col = 0; col < columns.Length; col++)
                     {
-                        // Fields are written raw, so a value holding a comma, quote or newline
-                        // will not read back as one field.
-                        writer.Write(columns[col]);
+                        // A value holding a comma, quote or line break is quoted, its quotes doubled.
+                        string field = columns[col];
+                        if (field != null && field.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0)
+                        {
+                            field = "\"" + field.Replace("\"", "\"\"") + "\"";
+                        }
+                        writer.Write(field);
                         if (col != (columns.Length - 1))
                         {
                             writer.Write(",");

@@ -27,4 +27,23 @@ public class CSVFileTests
             File.Delete(path);
         }
     }
+
+    [Fact]
+    public void FieldsHoldingACommaQuoteOrLineBreakReadBackAsOneField()
+    {
+        string path = Path.GetTempFileName();
+        try
+        {
+            string[][] rows = { new[] { "1", "A,B", "say \"hi\"", "two\nlines", "\"" }, new[] { "2", "x" } };
+            Assert.True(new CSVFile { FileName = path, Data = rows }.Write());
+
+            CSVFile reader = new CSVFile { FileName = path };
+            Assert.True(reader.Read());
+            Assert.Equal(rows, reader.Data);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }
